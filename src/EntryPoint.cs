@@ -4,6 +4,9 @@ using Darkmyre;
 using GTAComesAlive.Ambience;
 using Rage.Native;
 
+// The hook loads an assembly as a plugin only when it carries this attribute.
+[assembly: Rage.Attributes.Plugin("GTA Comes Alive")]
+
 namespace GTAComesAlive
 {
     /// <summary>

@@ -42,6 +42,29 @@ namespace GTAComesAlive.Tests
             return car;
         }
 
+        /// <summary>Two peds on foot, a car with a driver and a taxi with a driver, so that every event finds its peds.</summary>
+        internal static void Street()
+        {
+            OnFoot(5);
+            OnFoot(-5);
+            Car(15);
+            Car(-15, "taxi");
+        }
+
+        /// <summary>Loads the plugin as the hook does, with these INI lines and this version published (null: none).</summary>
+        internal static void Load(string ini, string version = "1.0.0")
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.WriteAllText(Path.Combine(folder, "GTAComesAlive.ini"), "[Settings]\n" + ini + "\nShowNotifications=true\n");
+            if (version != null)
+            {
+                File.WriteAllText(Path.Combine(folder, "11011"), version);
+            }
+            Environment.SetEnvironmentVariable("DARKMYRE_VERSION_URL", new Uri(folder).AbsoluteUri + "/{0}");
+            Settings.INIFile = new InitializationFile(Path.Combine(folder, "GTAComesAlive.ini"));
+            GameFiber.StartNew(EntryPoint.Main);
+        }
+
         internal static bool Recorded(string text)
         {
             return Game.Record.Any(line => line.Contains(text));

@@ -94,7 +94,8 @@ namespace Rage
             {
                 start();
             }
-            catch (Exception e)
+            // A thread abort is the process ending, not the fiber failing.
+            catch (Exception e) when (!(e is ThreadAbortException))
             {
                 Game.LogTrivial("fiber " + name + " ended by " + e.GetType().Name + ": " + e.Message);
             }
