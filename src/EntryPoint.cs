@@ -57,13 +57,14 @@ namespace GTAComesAlive
                 while (true)
                 {
                     Ped player = Game.LocalPlayer.Character;
-                    int myNumber = Common.gRandom.Next(15);
-                    // Steps the pick forward until it differs from the last three picks. Values
-                    // above 11 wrap to 0, so the loop always finds a free number.
-                    while (((myNumber == last1) || (myNumber == last2)) || (myNumber == last3))
+                    int myNumber = Common.gRandom.Next(17);
+                    // Steps the pick forward until it differs from the last three picks, and past
+                    // Lost MC when it is blocked. Values above 16 wrap to 0, so the loop always
+                    // finds a free number.
+                    while (((myNumber == last1) || (myNumber == last2)) || (myNumber == last3) || (Settings.noLost && myNumber == 9))
                     {
                         myNumber++;
-                        if (myNumber > 11)
+                        if (myNumber > 16)
                         {
                             myNumber = 0;
                         }
@@ -72,7 +73,6 @@ namespace GTAComesAlive
                     last3 = last2;
                     last2 = last1;
                     last1 = myNumber;
-                    myNumber = 14;
                     // Each event call is wrapped so that a failure is only logged, and the loop
                     // keeps running and sleeping.
                     try
@@ -123,6 +123,12 @@ namespace GTAComesAlive
                                 break;
                             case 14:
                                 Taxi.Main(player);
+                                break;
+                            case 15:
+                                EMS.Main(player);
+                                break;
+                            case 16:
+                                Riot.Main(player);
                                 break;
                         }
                     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Rage;
 using Xunit;
 using static GTAComesAlive.Tests.TestWorld;
@@ -5,7 +6,7 @@ using static GTAComesAlive.Tests.TestWorld;
 namespace GTAComesAlive.Tests
 {
     /// <summary>
-    /// The plugin as the hook starts it: the update check, and the event loop's first event.
+    /// The plugin as the hook starts it: the update check and the event loop.
     /// </summary>
     public class EntryPointTests
     {
@@ -42,6 +43,45 @@ namespace GTAComesAlive.Tests
             Assert.True(Recorded("version lookup for download 11011 failed"));
             Assert.DoesNotContain(Game.Record, line => line.Contains("GTA Comes Alive:~w~") && !line.StartsWith("[00:30]"));
             Assert.Contains(Game.Record, line => line.StartsWith("[00:30]") && line.Contains("GTA Comes Alive:~w~"));
+        }
+
+        [Theory]
+        [InlineData("false", 17)]
+        [InlineData("true", 16)]
+        public void EveryEventRunsNeverOneOfTheLastThreeAndLostMCOnlyWhenNotBlocked(string blockLostMC, int kinds)
+        {
+            Start();
+            Street();
+            Load("CoolDown=1\nCheck For Updates=false\nBlock Lost MC=" + blockLostMC);
+            Game.MoveTimeOn(330000);
+
+            // A round a second: each event names itself once, in its round.
+            var events = Game.Record.Where(line => line.Contains("notification: ~g~GTA Comes Alive:~w~ ")).Select(line => new
+            {
+                Second = int.Parse(line.Substring(1, 2)) * 60 + int.Parse(line.Substring(4, 2)),
+                Name = line.Substring(line.IndexOf("~w~ ") + 4),
+            }).ToList();
+            Assert.Equal(kinds, events.Select(e => e.Name).Distinct().Count());
+            Assert.Equal(blockLostMC == "false", events.Any(e => e.Name == "Lost MC!"));
+            foreach (var earlier in events)
+            {
+                Assert.DoesNotContain(events, later => later.Second > earlier.Second && later.Second - earlier.Second <= 3 && later.Name == earlier.Name);
+            }
+        }
+
+        [Fact]
+        public void AnEventThatFindsNoVehicleIsLoggedWithItsNumberAndTheLoopGoesOn()
+        {
+            Start();
+            OnFoot(5);
+            OnFoot(-5);
+            Load("CoolDown=1\nCheck For Updates=false");
+            Game.MoveTimeOn(60000);
+
+            var failures = Game.Record.Where(line => line.Contains("Exception in GTA Comes Alive (event ")).ToList();
+            Assert.NotEmpty(failures);
+            Assert.All(failures, line => Assert.Contains(new[] { 0, 1, 2, 4, 5, 6, 8, 12, 13 }, n => line.Contains("(event " + n + ")")));
+            Assert.Contains(Game.Record.Skip(Game.Record.IndexOf(failures[0])), line => line.Contains("GTA Comes Alive:~w~"));
         }
     }
 }

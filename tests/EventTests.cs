@@ -26,5 +26,21 @@ namespace GTAComesAlive.Tests
             Assert.True(other.Driver.IsDead);
             Assert.False(last.Driver.IsDead);
         }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void RiotPingsBlipsOnlyInEasyMode(bool easyMode)
+        {
+            var player = Start();
+            Settings.ShowBlips = easyMode;
+            OnFoot(5);
+            OnFoot(-5);
+
+            Riot.Main(player);
+
+            Assert.Equal(easyMode, Recorded("blip on"));
+            Assert.True(Recorded("FightAgainst"));
+        }
     }
 }

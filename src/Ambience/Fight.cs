@@ -42,7 +42,7 @@ namespace GTAComesAlive.Ambience
                 }
                 if (nearbyTarget.Count() < 1)
                 {
-                    Game.LogTrivial("Ambient Event Mugging failed to find a target!");
+                    Game.LogTrivial("Ambient Event Fight failed to find a target!");
                     return;
                 }
 

@@ -79,7 +79,7 @@ namespace GTAComesAlive.Ambience
                                 Game.DisplayNotification("~g~GTA Comes Alive:~w~ Murder!");
                             }
 
-                            int random2 = Common.gRandom.Next(0, 10);
+                            int random2 = Common.gRandom.Next(0, 11);
                             // Blocking events on both peds keeps them from reacting to the world
                             // and dropping the scripted fight.
                             myPed.BlockPermanentEvents = true;

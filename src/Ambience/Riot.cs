@@ -47,8 +47,10 @@ namespace GTAComesAlive.Ambience
                             p.Tasks.FightAgainst(myPed);
                             count = 0;
                         }
-                        // Every ped on foot gets a blip ping, whether or not ShowBlips is set.
-                        Do.BlipPing(p);
+                        if (Settings.ShowBlips)
+                        {
+                            Do.BlipPing(p);
+                        }
 
                     }
                 }
