@@ -15,16 +15,13 @@ namespace GTAComesAlive.Tests
     /// </summary>
     static class TestWorld
     {
-        internal static Ped Player;
-
         internal static Ped Start()
         {
             Game.Reset();
             Common.gRandom = new Random(7);
             Settings.ShowBlips = false;
             Settings.ShowNotifs = true;
-            Player = Game.LocalPlayer.Character = new Ped("player_zero", new Vector3(0, 0, 0), 0f);
-            return Player;
+            return Game.LocalPlayer.Character = new Ped("player_zero", new Vector3(0, 0, 0), 0f);
         }
 
         internal static Ped OnFoot(float x, string group = null)
