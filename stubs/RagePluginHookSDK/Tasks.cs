@@ -137,8 +137,6 @@ namespace Rage
     public enum VehicleIndicatorLightsStatus
     {
         Off,
-        LeftOnly,
-        RightOnly,
         Both,
     }
 
