@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Rage;
 using Xunit;
 using static GTAComesAlive.Tests.TestWorld;
@@ -70,18 +71,16 @@ namespace GTAComesAlive.Tests
         }
 
         [Fact]
-        public void AnEventThatFindsNoVehicleIsLoggedWithItsNumberAndTheLoopGoesOn()
+        public void AnEventThatThrowsIsLoggedWithItsNumberAndTheLoopGoesOn()
         {
             Start();
-            OnFoot(5);
-            OnFoot(-5);
+            // With no player ped, every event throws.
+            Game.LocalPlayer.Character = null;
             Load("CoolDown=1\nCheck For Updates=false");
-            Game.MoveTimeOn(60000);
+            Game.MoveTimeOn(35000);
 
-            var failures = Game.Record.Where(line => line.Contains("Exception in GTA Comes Alive (event ")).ToList();
-            Assert.NotEmpty(failures);
-            Assert.All(failures, line => Assert.Contains(new[] { 0, 1, 2, 4, 5, 6, 8, 12, 13 }, n => line.Contains("(event " + n + ")")));
-            Assert.Contains(Game.Record.Skip(Game.Record.IndexOf(failures[0])), line => line.Contains("GTA Comes Alive:~w~"));
+            // Rounds at 30 to 35 s.
+            Assert.Equal(6, Game.Record.Count(line => Regex.IsMatch(line, @"Exception in GTA Comes Alive \(event \d+\) ")));
         }
     }
 }

@@ -275,11 +275,13 @@ namespace GTAComesAlive.Tests
             Game.MoveTimeOn(3000);
 
             var ambulance = World.GetAllVehicles().Single();
+            var medics = new[] { ambulance.Driver, World.GetAllPeds().Last() };
             Assert.InRange(ambulance.DistanceTo(player.Position), 75f, 150f);
             Assert.True(Recorded("made " + ambulance + " at " + Do.GetNearestSpawn("ems", ambulance.Position).Position));
-            Assert.All(new[] { ambulance.Driver, World.GetAllPeds().Last() }, medic => Assert.Equal("MEDIC", medic.RelationshipGroup));
+            Assert.All(medics, medic => Assert.Equal("MEDIC", medic.RelationshipGroup));
             Assert.True(ambulance.HasPassengers);
             Assert.True(ambulance.IsSirenOn && ambulance.IsSirenSilent);
+            Assert.False(ambulance.IsPersistent || medics.Any(medic => medic.IsPersistent));
         }
 
         [Theory]
@@ -310,11 +312,26 @@ namespace GTAComesAlive.Tests
         }
 
         [Fact]
-        public void TaxiFightAndMuggingDoNothingWithNoTaxiOrNoSecondPedOnFoot()
+        public void EventsStartNothingWithNoOneNearNoOneOnFootOrNoTaxiAndNoSecondPedOnFoot()
         {
             var player = Start();
-            OnFoot(5);
+            // No one near.
+            FlatTyre.Main(player);
+            CardiacArrest.Main(player);
+            BlownEngine.Main(player);
+            RoadRage.Main(player);
+            Burnout.Main(player);
+            Murder.Main(player);
+            MicroSleep.Main(player);
+            Fight.Main(player);
+            Mugging.Main(player);
+            DriveBy.Main(player);
+            HitAndRun.Main(player);
+            // A driver alone is no ped on foot to attack with, or to steal a car.
             Car(10);
+            Murder.Main(player);
+            GTA.Main(player);
+            OnFoot(5);
 
             Taxi.Main(player);
             Fight.Main(player);

@@ -39,11 +39,12 @@ namespace GTAComesAlive.Tests
             return car;
         }
 
-        /// <summary>Two peds on foot, a car with a driver and a taxi with a driver, so that every event finds its peds.</summary>
+        /// <summary>Three peds on foot, a car with a driver and a taxi with a driver, so that every event finds its peds.</summary>
         internal static void Street()
         {
             OnFoot(5);
             OnFoot(-5);
+            OnFoot(0);
             Car(15);
             Car(-15, "taxi");
         }

@@ -19,7 +19,7 @@ namespace GTAComesAlive.Ambience
             var nearbyVehs = player.GetNearbyVehicles(16);
             var randomVeh = Common.gRandom.Next((from v in nearbyVehs
                                                  select v).Count());
-            var myVehicle = nearbyVehs[randomVeh];
+            var myVehicle = nearbyVehs.ElementAtOrDefault(randomVeh);
 
             // The player's last vehicle and empty vehicles are left alone.
             if (EntityExtensions.Exists(myVehicle) && myVehicle != player.LastVehicle && myVehicle.HasDriver)

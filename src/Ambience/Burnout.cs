@@ -16,7 +16,7 @@ namespace GTAComesAlive.Ambience
             // Picks one of up to 16 nearby vehicles at random. The player's last vehicle and
             // vehicles with no driver are rejected below.
             int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
-            Vehicle myVehicle = nearbyVehicles[myPedNumber];
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
 
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver))
             {

@@ -16,7 +16,7 @@ namespace GTAComesAlive.Ambience
         {
             Vehicle[] nearbyVehicles = player.GetNearbyVehicles(16);
             int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
-            Vehicle myVehicle = nearbyVehicles[myPedNumber];
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
 
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver) && !(myVehicle.IsPoliceVehicle))
             {

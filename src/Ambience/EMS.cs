@@ -59,6 +59,14 @@ namespace GTAComesAlive.Ambience
                     {
                         medic1.Dismiss();
                     }
+                    if (medic2.Exists())
+                    {
+                        medic2.Dismiss();
+                    }
+                    if (ambulance.Exists())
+                    {
+                        ambulance.Dismiss();
+                    }
                 }
 
                 catch (Exception e)

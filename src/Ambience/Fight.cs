@@ -15,10 +15,8 @@ namespace GTAComesAlive.Ambience
         {
             Ped myTarget = null;
             Ped[] nearbyPeds = player.GetNearbyPeds(16);
-            // The random pick is a fallback. The loop below overwrites it with the last ped that
-            // passes the filter.
-            int myPedNumber = Common.gRandom.Next(nearbyPeds.Count());
-            Ped myPed = nearbyPeds[myPedNumber];
+            // The last ped that passes the filter below fights. With none, no fight starts.
+            Ped myPed = null;
 
             foreach(Ped ped in nearbyPeds)
             {

@@ -20,11 +20,9 @@ namespace GTAComesAlive.Ambience
                 var nearbyPeds = player.GetNearbyPeds(16);
                 if ((from p in nearbyPeds select p).Count() > 0)
                 {
-                    var random = Common.gRandom.Next((from p in nearbyPeds
-                                                      select p).Count());
-                    var myPed = nearbyPeds[random];
+                    var myPed = (Ped)null;
 
-                    // As in Murder, the last human ped on foot replaces the random pick.
+                    // As in Murder, the last human ped on foot is the thief.
                     foreach (var p in nearbyPeds)
                     {
                         if (!p.IsInAnyVehicle(false) && p.IsHuman)
@@ -76,24 +74,33 @@ namespace GTAComesAlive.Ambience
                             // GameFiber for Crooks to Leave in Car
                             GameFiber.StartNew(() =>
                             {
-                                myPed.BlockPermanentEvents = true;
-                                myPed.MakePersistent();
-                                // An occupied car's driver is told to cruise at 0 speed so that it
-                                // stays put while the thief gets in. The player's last vehicle is
-                                // excluded from this.
-                                if (myVehicle.HasDriver && myVehicle != player.LastVehicle)
+                                // An exception here would escape the fiber, so it is logged as in
+                                // the other events.
+                                try
                                 {
-                                    var driver = myVehicle.Driver;
-                                    driver.Tasks.CruiseWithVehicle(0.0f);
+                                    myPed.BlockPermanentEvents = true;
+                                    myPed.MakePersistent();
+                                    // An occupied car's driver is told to cruise at 0 speed so that it
+                                    // stays put while the thief gets in. The player's last vehicle is
+                                    // excluded from this.
+                                    if (myVehicle.HasDriver && myVehicle != player.LastVehicle)
+                                    {
+                                        var driver = myVehicle.Driver;
+                                        driver.Tasks.CruiseWithVehicle(0.0f);
+                                    }
+                                    // Waits on the fiber until the thief has entered. The ped may be
+                                    // gone by then, so it is checked again before driving off.
+                                    myPed.Tasks.EnterVehicle(myVehicle, 30, -1).WaitForCompletion();
+                                    if (EntityExtensions.Exists(myPed))
+                                    {
+                                        // Drives off at 50, then is released to the game.
+                                        myPed.Tasks.CruiseWithVehicle(myVehicle, 50.0f, VehicleDrivingFlags.None);
+                                        myPed.Dismiss();
+                                    }
                                 }
-                                // Waits on the fiber until the thief has entered. The ped may be
-                                // gone by then, so it is checked again before driving off.
-                                myPed.Tasks.EnterVehicle(myVehicle, 30, -1).WaitForCompletion();
-                                if (EntityExtensions.Exists(myPed))
+                                catch (Exception ex)
                                 {
-                                    // Drives off at 50, then is released to the game.
-                                    myPed.Tasks.CruiseWithVehicle(myVehicle, 50.0f, VehicleDrivingFlags.None);
-                                    myPed.Dismiss();
+                                    Game.LogTrivial("Exception in ambient event: " + ex.Message);
                                 }
                             });
                         }

@@ -15,7 +15,7 @@ namespace GTAComesAlive.Ambience
         {
             Vehicle[] nearbyVehicles = player.GetNearbyVehicles(16);
             int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
-            Vehicle myVehicle = nearbyVehicles[myPedNumber];
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
 
             // Police vehicles and the player's last vehicle are excluded from being the driver.
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver) && !(myVehicle.IsPoliceVehicle))
@@ -69,7 +69,7 @@ namespace GTAComesAlive.Ambience
 
                         // The 1 unit stopping range makes the driver aim at the victim's position
                         // as it was when the task was given.
-                        myDriver.Tasks.DriveToPosition(myVictim.Position, 45, VehicleDrivingFlags.Emergency | VehicleDrivingFlags.YieldToCrossingPedestrians, 1f).WaitForCompletion();
+                        myDriver.Tasks.DriveToPosition(myVictim.Position, 45, VehicleDrivingFlags.Emergency, 1f).WaitForCompletion();
 
                         // Flags allow wrong-way driving and median crossing so the getaway looks
                         // reckless.

@@ -89,13 +89,25 @@ namespace GTAComesAlive.Ambience
                     {
                         rider1.Dismiss();
                     }
+                    if (ride1.Exists())
+                    {
+                        ride1.Dismiss();
+                    }
                     if (rider2.Exists())
                     {
                         rider2.Dismiss();
                     }
+                    if (ride2.Exists())
+                    {
+                        ride2.Dismiss();
+                    }
                     if (rider3.Exists())
                     {
                         rider3.Dismiss();
+                    }
+                    if (ride3.Exists())
+                    {
+                        ride3.Dismiss();
                     }
                 }
                 catch (Exception e)

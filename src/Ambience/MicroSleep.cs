@@ -17,7 +17,7 @@ namespace GTAComesAlive.Ambience
             int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
             // Picks one of up to 16 nearby vehicles. The player's last vehicle and vehicles with
             // no driver are skipped.
-            Vehicle myVehicle = nearbyVehicles[myPedNumber];
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
 
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver))
             {

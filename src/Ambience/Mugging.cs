@@ -16,8 +16,7 @@ namespace GTAComesAlive.Ambience
         {
             Ped myTarget = null;
             Ped[] nearbyPeds = player.GetNearbyPeds(16);
-            int myPedNumber = Common.gRandom.Next(nearbyPeds.Count());
-            Ped myPed = nearbyPeds[myPedNumber];
+            Ped myPed = null;
 
             foreach(Ped ped in nearbyPeds)
             {

@@ -21,12 +21,10 @@ namespace GTAComesAlive.Ambience
             var myTarget = (Ped)null;
             // Up to 16 nearby peds are considered.
             var nearbyPeds = player.GetNearbyPeds(16);
-            var random = Common.gRandom.Next((from p in nearbyPeds
-                                              select p).Count());
-            // This random pick is kept only when no ped passes the check below.
-            var myPed = nearbyPeds[random];
+            // With no human ped on foot in the list, there is no attacker.
+            var myPed = (Ped)null;
 
-            // The last human ped on foot in the list wins, so it replaces the random pick.
+            // The last human ped on foot in the list is the attacker.
             foreach (var p in nearbyPeds)
             {
                 if (!p.IsInAnyVehicle(false) && p.IsHuman)

@@ -16,6 +16,11 @@ namespace GTAComesAlive.Ambience
         internal static void Main(Ped player)
         {
             var nearbyVehs = player.GetNearbyVehicles(16);
+            // A chase needs two vehicles: with one, both picks below would be the same.
+            if (nearbyVehs.Length < 2)
+            {
+                return;
+            }
             var randomVeh = Common.gRandom.Next((from v in nearbyVehs
                                                  select v).Count());
             var randomVeh2 = Common.gRandom.Next((from v in nearbyVehs

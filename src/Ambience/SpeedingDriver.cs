@@ -18,7 +18,7 @@ namespace GTAComesAlive.Ambience
             var nearbyVehs = player.GetNearbyVehicles(16);
             var randomVeh = Common.gRandom.Next((from v in nearbyVehs
                                                  select v).Count());
-            var myVehicle = nearbyVehs[randomVeh];
+            var myVehicle = nearbyVehs.ElementAtOrDefault(randomVeh);
 
             // Skips the player's last vehicle and vehicles with no driver.
             if (EntityExtensions.Exists(myVehicle) && myVehicle != player.LastVehicle && myVehicle.HasDriver)

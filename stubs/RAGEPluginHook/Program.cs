@@ -39,6 +39,9 @@ namespace RAGEPluginHook
                 }
             }
             Game.MoveTimeOn(int.Parse(args[1]) * 60000);
+            // The record ends here: fibers still asleep are aborted as the process exits, which is no
+            // event failing.
+            Console.SetOut(TextWriter.Null);
             return 0;
         }
 
