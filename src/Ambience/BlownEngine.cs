@@ -22,7 +22,7 @@ namespace GTAComesAlive.Ambience
             var myVehicle = nearbyVehs.ElementAtOrDefault(randomVeh);
 
             // The player's last vehicle and empty vehicles are left alone.
-            if (EntityExtensions.Exists(myVehicle) && myVehicle != player.LastVehicle && myVehicle.HasDriver)
+            if (myVehicle.Exists() && myVehicle != player.LastVehicle && myVehicle.HasDriver)
             {
                 try
                 {

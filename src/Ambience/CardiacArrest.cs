@@ -22,7 +22,7 @@ namespace GTAComesAlive.Ambience
 
             // The player's last vehicle and vehicles with no driver are skipped, so the Driver
             // used below is present.
-            if (EntityExtensions.Exists(myVehicle) && myVehicle != player.LastVehicle && myVehicle.HasDriver)
+            if (myVehicle.Exists() && myVehicle != player.LastVehicle && myVehicle.HasDriver)
             {
                 try
                 {

@@ -20,7 +20,7 @@ namespace GTAComesAlive.Ambience
                                                  select v).Count());
             var myVehicle = nearbyVehs.ElementAtOrDefault(randomVeh);
 
-            if (EntityExtensions.Exists(myVehicle) && myVehicle != player.LastVehicle && myVehicle.HasDriver)
+            if (myVehicle.Exists() && myVehicle != player.LastVehicle && myVehicle.HasDriver)
             {
                 try
                 {

@@ -31,7 +31,7 @@ namespace GTAComesAlive.Ambience
                         }
                     }
 
-                    if (EntityExtensions.Exists(myPed) && myPed != player && myPed.IsHuman)
+                    if (myPed.Exists() && myPed != player && myPed.IsHuman)
                     {
                         // Looks for cars around the thief first, then around the player.
                         var nearbyVehs = myPed.GetNearbyVehicles(16);
@@ -69,7 +69,7 @@ namespace GTAComesAlive.Ambience
                             }
                         }
 
-                        if (EntityExtensions.Exists(myVehicle))
+                        if (myVehicle.Exists())
                         {
                             // GameFiber for Crooks to Leave in Car
                             GameFiber.StartNew(() =>
@@ -91,7 +91,7 @@ namespace GTAComesAlive.Ambience
                                     // Waits on the fiber until the thief has entered. The ped may be
                                     // gone by then, so it is checked again before driving off.
                                     myPed.Tasks.EnterVehicle(myVehicle, 30, -1).WaitForCompletion();
-                                    if (EntityExtensions.Exists(myPed))
+                                    if (myPed.Exists())
                                     {
                                         // Drives off at 50, then is released to the game.
                                         myPed.Tasks.CruiseWithVehicle(myVehicle, 50.0f, VehicleDrivingFlags.None);

@@ -34,7 +34,7 @@ namespace GTAComesAlive.Ambience
             }
 
             // The player can come back from the search, so they are excluded here.
-            if (EntityExtensions.Exists(myPed) && myPed != player)
+            if (myPed.Exists() && myPed != player)
             {
                 // Looks for a victim around the attacker first and falls back to the player's
                 // surroundings.
@@ -59,7 +59,7 @@ namespace GTAComesAlive.Ambience
                         myTarget = p;
                     }
                 }
-                if (EntityExtensions.Exists(myTarget))
+                if (myTarget.Exists())
                 {
                     // Runs on its own fiber because the attack waits 30 seconds before releasing
                     // the attacker.

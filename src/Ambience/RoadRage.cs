@@ -35,7 +35,7 @@ namespace GTAComesAlive.Ambience
             var myVehicle2 = nearbyVehs[randomVeh2];
 
             // Skips the player's last vehicle, police vehicles and vehicles with no driver.
-            if (EntityExtensions.Exists(myVehicle1) && myVehicle1 != player.LastVehicle && myVehicle1.HasDriver &&
+            if (myVehicle1.Exists() && myVehicle1 != player.LastVehicle && myVehicle1.HasDriver &&
                 !myVehicle1.IsPoliceVehicle)
             {
                 GameFiber.StartNew(() =>
@@ -53,7 +53,7 @@ namespace GTAComesAlive.Ambience
                             Game.DisplayNotification("~g~GTA Comes Alive:~w~ Road Rage!");
                         }
                         // The second vehicle may have no driver, and then no chase is started.
-                        if (EntityExtensions.Exists(driver) && EntityExtensions.Exists(myVehicle2.Driver))
+                        if (driver.Exists() && myVehicle2.Driver.Exists())
                         {
                             driver.Tasks.ChaseWithGroundVehicle(myVehicle2.Driver);
                         }

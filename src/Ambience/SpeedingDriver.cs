@@ -21,7 +21,7 @@ namespace GTAComesAlive.Ambience
             var myVehicle = nearbyVehs.ElementAtOrDefault(randomVeh);
 
             // Skips the player's last vehicle and vehicles with no driver.
-            if (EntityExtensions.Exists(myVehicle) && myVehicle != player.LastVehicle && myVehicle.HasDriver)
+            if (myVehicle.Exists() && myVehicle != player.LastVehicle && myVehicle.HasDriver)
             {
                 GameFiber.StartNew(() =>
                 {
@@ -38,7 +38,7 @@ namespace GTAComesAlive.Ambience
                         }
                         // The driver is checked again inside the fiber, because they can be gone
                         // by the time it runs.
-                        if (EntityExtensions.Exists(driver))
+                        if (driver.Exists())
                         {
                             // Cruises at 70 and is allowed to drive on the wrong side and across
                             // medians.
