@@ -17,8 +17,7 @@ namespace GTAComesAlive.Ambience
         internal static void Main(Ped player)
         {
             var nearbyVehs = player.GetNearbyVehicles(16);
-            var randomVeh = Common.gRandom.Next((from v in nearbyVehs
-                                                 select v).Count());
+            var randomVeh = Common.gRandom.Next(nearbyVehs.Count());
             var myVehicle = nearbyVehs.ElementAtOrDefault(randomVeh);
 
             // The player's last vehicle and empty vehicles are left alone.

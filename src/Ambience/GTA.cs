@@ -18,9 +18,9 @@ namespace GTAComesAlive.Ambience
             try
             {
                 var nearbyPeds = player.GetNearbyPeds(16);
-                if ((from p in nearbyPeds select p).Count() > 0)
+                if (nearbyPeds.Count() > 0)
                 {
-                    var myPed = (Ped)null;
+                    Ped myPed = null;
 
                     // As in Murder, the last human ped on foot is the thief.
                     foreach (var p in nearbyPeds)
@@ -35,11 +35,11 @@ namespace GTAComesAlive.Ambience
                     {
                         // Looks for cars around the thief first, then around the player.
                         var nearbyVehs = myPed.GetNearbyVehicles(16);
-                        if ((from v in nearbyVehs select v).Count() < 1)
+                        if (nearbyVehs.Count() < 1)
                         {
                             nearbyVehs = player.GetNearbyVehicles(16);
                         }
-                        if ((from v in nearbyVehs select v).Count() < 1)
+                        if (nearbyVehs.Count() < 1)
                         {
                             Game.LogTrivial("Ambient Event GTA failed to find a car!");
                             return;
@@ -53,8 +53,7 @@ namespace GTAComesAlive.Ambience
                             Game.DisplayNotification("~g~GTA Comes Alive:~w~ GTA!");
                         }
                         // This random pick does not affect the choice of vehicle.
-                        var random2 = Common.gRandom.Next((from v in nearbyVehs
-                                                           select v).Count());
+                        var random2 = Common.gRandom.Next(nearbyVehs.Count());
                         // Only vehicles closer than 1000 units to the thief can be chosen. The
                         // closest of these is taken.
                         var closestDist = 1000.0f;

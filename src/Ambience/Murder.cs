@@ -5,7 +5,6 @@ using Rage.Native;
 
 using System.Linq;
 using Darkmyre;
-using System.Runtime.CompilerServices;
 
 namespace GTAComesAlive.Ambience
 {
@@ -18,11 +17,11 @@ namespace GTAComesAlive.Ambience
 
         internal static void Main(Ped player)
         {
-            var myTarget = (Ped)null;
+            Ped myTarget = null;
             // Up to 16 nearby peds are considered.
             var nearbyPeds = player.GetNearbyPeds(16);
             // With no human ped on foot in the list, there is no attacker.
-            var myPed = (Ped)null;
+            Ped myPed = null;
 
             // The last human ped on foot in the list is the attacker.
             foreach (var p in nearbyPeds)
@@ -40,11 +39,11 @@ namespace GTAComesAlive.Ambience
                 // surroundings.
                 var secondPeds = myPed.GetNearbyPeds(16);
 
-                if ((from p in secondPeds select p).Count() < 1)
+                if (secondPeds.Count() < 1)
                 {
                     secondPeds = player.GetNearbyPeds(16);
                 }
-                if ((from p in secondPeds select p).Count() < 1)
+                if (secondPeds.Count() < 1)
                 {
                     Game.LogTrivial("Ambient Event Murder failed to find a target!");
                     return;

@@ -20,7 +20,7 @@ namespace GTAComesAlive.Ambience
             var count = 0;
             Ped myPed = null;
 
-            if ((from p in nearbyPeds select p).Count() > 0)
+            if (nearbyPeds.Count() > 0)
             {
                 if (Settings.ShowNotifs)
                 {

@@ -21,10 +21,8 @@ namespace GTAComesAlive.Ambience
             {
                 return;
             }
-            var randomVeh = Common.gRandom.Next((from v in nearbyVehs
-                                                 select v).Count());
-            var randomVeh2 = Common.gRandom.Next((from v in nearbyVehs
-                                                  select v).Count());
+            var randomVeh = Common.gRandom.Next(nearbyVehs.Count());
+            var randomVeh2 = Common.gRandom.Next(nearbyVehs.Count());
             // Two equal picks are moved one place along, wrapping at the end. For example, 3 picks
             // of 2 and 2 become 2 and 0.
             if (randomVeh == randomVeh2)
