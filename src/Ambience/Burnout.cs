@@ -15,8 +15,8 @@ namespace GTAComesAlive.Ambience
             Vehicle[] nearbyVehicles = player.GetNearbyVehicles(16);
             // Picks one of up to 16 nearby vehicles at random. The player's last vehicle and
             // vehicles with no driver are rejected below.
-            int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
-            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
+            int myVehicleNumber = Common.gRandom.Next(nearbyVehicles.Count());
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myVehicleNumber);
 
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver))
             {

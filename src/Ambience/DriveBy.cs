@@ -15,8 +15,8 @@ namespace GTAComesAlive.Ambience
         internal static void Main(Ped player)
         {
             Vehicle[] nearbyVehicles = player.GetNearbyVehicles(16);
-            int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
-            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
+            int myVehicleNumber = Common.gRandom.Next(nearbyVehicles.Count());
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myVehicleNumber);
 
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver) && !(myVehicle.IsPoliceVehicle))
             {
@@ -24,71 +24,69 @@ namespace GTAComesAlive.Ambience
                 {
                     try
                     {
-                        // In the code, the vehicle's driver is named victim but does the shooting,
-                        // and perpetrator is the pedestrian being shot at.
-                        Ped victim = myVehicle.Driver;
-                        Ped perpetrator = null;
+                        Ped perpetrator = myVehicle.Driver;
+                        Ped victim = null;
 
-                        Ped[] nearbyPeds = victim.GetNearbyPeds(16);
+                        Ped[] nearbyPeds = perpetrator.GetNearbyPeds(16);
                         foreach (Ped peddy in nearbyPeds)
                         {
                             if (!peddy.IsInAnyVehicle(true) && peddy != player)
                             {
-                                perpetrator = peddy;
+                                victim = peddy;
                             }
                         }
-                        if (perpetrator == null)
+                        if (victim == null)
                         {
                             nearbyPeds = player.GetNearbyPeds(16);
                             foreach (Ped peddy in nearbyPeds)
                             {
                                 if (!peddy.IsInAnyVehicle(true) && peddy != player)
                                 {
-                                    perpetrator = peddy;
+                                    victim = peddy;
                                 }
                             }
                         }
-                        if (perpetrator == null)
+                        if (victim == null)
                         {
                             return;
                         }
 
                         if (Settings.ShowBlips)
                         {
-                            Do.BlipPing(victim);
                             Do.BlipPing(perpetrator);
+                            Do.BlipPing(victim);
                         }
                         if (Settings.ShowNotifs)
                         {
                             Game.DisplayNotification("~g~GTA Comes Alive:~w~ Drive By!");
                         }
-                        victim.BlockPermanentEvents = true;
                         perpetrator.BlockPermanentEvents = true;
-                        victim.MakePersistent();
+                        victim.BlockPermanentEvents = true;
                         perpetrator.MakePersistent();
+                        victim.MakePersistent();
 
                         // The pedestrian wanders, so the driver heads for where they stood when
                         // the drive task started.
-                        perpetrator.Tasks.Wander();
+                        victim.Tasks.Wander();
 
-                        victim.Tasks.DriveToPosition(perpetrator.Position, 30f, VehicleDrivingFlags.Emergency | VehicleDrivingFlags.YieldToCrossingPedestrians, 5f).WaitForCompletion();
+                        perpetrator.Tasks.DriveToPosition(victim.Position, 30f, VehicleDrivingFlags.Emergency | VehicleDrivingFlags.YieldToCrossingPedestrians, 5f).WaitForCompletion();
 
                         // The weapon is given right before TASK_DRIVE_BY so the driver has
                         // something to fire. The true argument equips it.
-                        victim.Inventory.GiveNewWeapon(WeaponHash.MicroSMG, 500, true);
+                        perpetrator.Inventory.GiveNewWeapon(WeaponHash.MicroSMG, 500, true);
 
                         // Passes 50.0 and 100 plus a full-auto firing pattern hash to the native.
-                        NativeFunction.CallByName<uint>("TASK_DRIVE_BY", victim, perpetrator, 0, 0, 0, 0, 50.0f, 100, 1, Game.GetHashKey("firing_pattern_full_auto"));
+                        NativeFunction.CallByName<uint>("TASK_DRIVE_BY", perpetrator, victim, 0, 0, 0, 0, 50.0f, 100, 1, Game.GetHashKey("firing_pattern_full_auto"));
 
                         // Shooting lasts about 5 seconds before the driver is given the getaway
                         // cruise task.
                         GameFiber.Sleep(5000);
-                        victim.Tasks.CruiseWithVehicle(60, VehicleDrivingFlags.DriveAroundVehicles | VehicleDrivingFlags.AllowWrongWay | VehicleDrivingFlags.AllowMedianCrossing);
+                        perpetrator.Tasks.CruiseWithVehicle(60, VehicleDrivingFlags.DriveAroundVehicles | VehicleDrivingFlags.AllowWrongWay | VehicleDrivingFlags.AllowMedianCrossing);
 
                         GameFiber.Sleep(10000);
 
-                        victim.Dismiss();
                         perpetrator.Dismiss();
+                        victim.Dismiss();
                     }
                     catch (Exception e)
                     {

@@ -16,11 +16,11 @@ namespace GTAComesAlive.Ambience
             // The target point is 75 to 150 units from the player. The ambulance starts at the
             // "ems" spawn nearest to that point.
             Vector3 spawnpoint = Do.GetRandomSpawnPoint(75, 150, Game.LocalPlayer.Character.Position);
-            ExtendedSpawnPoint towHomeSpawn = Do.GetNearestSpawn("ems", spawnpoint);
+            ExtendedSpawnPoint ambulanceSpawn = Do.GetNearestSpawn("ems", spawnpoint);
 
             Ped medic1 = null, medic2 = null;
 
-            Vehicle ambulance = new Vehicle("ambulance", towHomeSpawn.Position);
+            Vehicle ambulance = new Vehicle("ambulance", ambulanceSpawn.Position);
             medic1 = new Ped("s_m_m_paramedic_01", spawnpoint, 0f);
             medic2 = new Ped("s_m_m_paramedic_01", spawnpoint, 0f);
 

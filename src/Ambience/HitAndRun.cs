@@ -14,8 +14,8 @@ namespace GTAComesAlive.Ambience
         internal static void Main(Ped player)
         {
             Vehicle[] nearbyVehicles = player.GetNearbyVehicles(16);
-            int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
-            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
+            int myVehicleNumber = Common.gRandom.Next(nearbyVehicles.Count());
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myVehicleNumber);
 
             // Police vehicles and the player's last vehicle are excluded from being the driver.
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver) && !(myVehicle.IsPoliceVehicle))

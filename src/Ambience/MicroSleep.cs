@@ -14,10 +14,10 @@ namespace GTAComesAlive.Ambience
         internal static void Main(Ped player)
         {
             Vehicle[] nearbyVehicles = player.GetNearbyVehicles(16);
-            int myPedNumber = Common.gRandom.Next(nearbyVehicles.Count());
+            int myVehicleNumber = Common.gRandom.Next(nearbyVehicles.Count());
             // Picks one of up to 16 nearby vehicles. The player's last vehicle and vehicles with
             // no driver are skipped.
-            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myPedNumber);
+            Vehicle myVehicle = nearbyVehicles.ElementAtOrDefault(myVehicleNumber);
 
             if (myVehicle.Exists() && !(myVehicle == player.LastVehicle) && (myVehicle.HasDriver))
             {

@@ -76,7 +76,7 @@ namespace GTAComesAlive.Ambience
                                 Game.DisplayNotification("~g~GTA Comes Alive:~w~ Murder!");
                             }
 
-                            int random2 = Common.gRandom.Next(0, 11);
+                            int weaponNumber = Common.gRandom.Next(0, 11);
                             // Blocking events on both peds keeps them from reacting to the world
                             // and dropping the scripted fight.
                             myPed.BlockPermanentEvents = true;
@@ -85,7 +85,7 @@ namespace GTAComesAlive.Ambience
                             // Dismiss below.
                             myPed.MakePersistent();
 
-                            switch (random2)
+                            switch (weaponNumber)
                             {
                                 case 0:
                                     myPed.Inventory.GiveNewWeapon(WeaponHash.Pistol, 50, true);
